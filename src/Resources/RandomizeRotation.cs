@@ -1,0 +1,70 @@
+using UnityEngine;
+
+public class RandomizeRotation : MonoBehaviour {
+
+	public bool useFourRotations;
+	public int axis = 2;
+
+	void Start () {
+	Quaternion R = transform.rotation;
+	var a = 0;
+	if(useFourRotations){
+		if(axis == 1){
+		a = Random.Range(0, 4);
+		if(a == 0){
+			R.eulerAngles = new Vector3(0, R.y, 0);
+		}
+		if(a == 1){
+			R.eulerAngles = new Vector3(90, R.y, R.z);
+		}
+		if(a == 2){
+			R.eulerAngles = new Vector3(180, R.y, R.z);
+		}
+		if(a == 3){
+			R.eulerAngles = new Vector3(270, R.y, R.z);
+		}
+		}
+		if(axis == 2){
+		a = Random.Range(0, 4);
+		if(a == 0){
+			R.eulerAngles = new Vector3(R.x, 0, R.z);
+		}
+		if(a == 1){
+			R.eulerAngles = new Vector3(R.x, 90, R.z);
+		}
+		if(a == 2){
+			R.eulerAngles = new Vector3(R.x, 180, R.z);
+		}
+		if(a == 3){
+			R.eulerAngles = new Vector3(R.x, 270, R.z);
+		}
+		}
+		if(axis == 3){
+		a = Random.Range(0, 4);
+		if(a == 0){
+			R.eulerAngles = new Vector3(R.x, R.y, 0);
+		}
+		if(a == 1){
+			R.eulerAngles = new Vector3(R.x, R.y, 90);
+		}
+		if(a == 2){
+			R.eulerAngles = new Vector3(R.x, R.y, 180);
+		}
+		if(a == 3){
+			R.eulerAngles = new Vector3(R.x, R.y, 270);
+		}
+	}}else{
+		a = Random.Range(0, 360);
+		if(axis == 1){
+		R.eulerAngles = new Vector3(a, R.y, R.z);
+		}
+		if(axis == 2){
+		R.eulerAngles = new Vector3(R.x, a, R.z);
+		}
+		if(axis == 3){
+		R.eulerAngles = new Vector3(R.x, R.y, a);
+	}}
+	
+	transform.localRotation = R;
+	}
+}
