@@ -222,8 +222,10 @@ namespace UnityEngine
                     }
                 }
             }
-            unstarted.RemoveAll(b => !b.Alive);
+            unstarted.RemoveAll(b => !b.Alive || Root(b.transform).gameObject.prefab);
         }
+
+        static Transform Root(Transform t) => t.parent is null ? t : Root(t.parent);
 
         static void Call(string name)
         {

@@ -11,11 +11,11 @@ public class DisableRandomChildren : MonoBehaviour
         int howManyChildrenToDestroy = 0;
         if (areTrees)
         {
-            howManyChildrenToDestroy = transform.childCount - (int)(QualitySettings.treeDensity / 100 * transform.childCount);
+            howManyChildrenToDestroy = transform.childCount - (int)(QualitySettings.treeDensity / 100f * transform.childCount);
         }
         if (areClouds)
         {
-            howManyChildrenToDestroy = transform.childCount - (int)(QualitySettings.cloudDensity / 100 * transform.childCount);
+            howManyChildrenToDestroy = transform.childCount - (int)(QualitySettings.cloudDensity / 100f * transform.childCount);
         }
         for (int i = 0; i < howManyChildrenToDestroy; i++)
         {

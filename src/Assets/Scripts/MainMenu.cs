@@ -64,7 +64,7 @@ public class MainMenu : MonoBehaviour {
     public void Spawn ()
     {
             ScoreCounter.Score = 0;
-            ScoreCounter.ScoreMulti = 0;
+            ScoreCounter.ScoreMulti = 1;
             Time.timeScale = 1;
         Application.LoadLevel ("Level01");
         Cursor.visible = false;
