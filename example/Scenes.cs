@@ -476,7 +476,7 @@ public static class Scenes
 
         var control = player.AddComponent<Control>();
         control.Thruster = thruster; control.message = alert;
-        control.power = 5; control.gravity = -0.5f; control.maxAltitude = 1500; control.maxVelocity = 300; control.TurnSpeed = 50;
+        control.power = 5; control.gravity = -0.5f; control.maxAltitude = 1500; control.maxVelocity = 300; control.TurnSpeed = 300;   // above the laser's rotationSlow (250): firing it slows turns, not reverses them
 
         var weapon = player.AddComponent<Weapon>();
         weapon.mask = PlayerShots; weapon.message = alert; weapon.audioClips = new[] { Clip("GunShot") }; weapon.hitSFX = Clip("LaserHit");
