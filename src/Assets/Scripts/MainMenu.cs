@@ -66,6 +66,7 @@ public class MainMenu : MonoBehaviour {
             ScoreCounter.Score = 0;
             ScoreCounter.ScoreMulti = 1;
             Time.timeScale = 1;
+            paused = false;
         Application.LoadLevel ("Level01");
         Cursor.visible = false;
     }
