@@ -167,6 +167,8 @@ public static class Scenes
         var hitFx = Effect("BulletHit", 0.5f);
         var sparks = Effect("HitSparks", 1);
         var boom = Effect("Explosion", 3);
+        var wreck = Effect("Wreck", 3);   // the enemies' death graphic
+        Paint(wreck, Grey);
         var blast = Effect("Blast", 0.5f, 60, 40);
         var crateFx = Effect("CrateBreak", 2);
         var nuke = Effect("Nuke", 2, 800, 150);
@@ -240,7 +242,7 @@ public static class Scenes
             e.layer = EnemyLayer;
             Body(e, mass, drag);
             var h = e.AddComponent<NPCHealth>();
-            h.Health = health; h.score = score; h.FX01 = boom; h.explSFX = expl; h.CrashDamageToPlayer = 30;
+            h.Health = health; h.score = score; h.FX01 = boom; h.deathGraphic = wreck; h.explSFX = expl; h.CrashDamageToPlayer = 30;
             return e;
         }
 
