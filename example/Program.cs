@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using Example;
 using UnityEngine;
 using UnityEngine.UI;
 

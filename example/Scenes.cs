@@ -6,6 +6,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
+namespace Example;
+
 public static class Scenes
 {
     const int PlayerLayer = 8, EnemyLayer = 9;
