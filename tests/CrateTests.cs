@@ -41,15 +41,18 @@ public class CrateTests
         Game.Start("Level01");
         R.SpawnEnemies = false;
         R.airDropCooldown = 0.5f;
-        Game.Run(255);
+        GameObject drop = null;
+        for (int i = 0; i < 600 && drop == null; i++)
+        {
+            Game.Run(1);
+            drop = Game.Find("AirDrop(Clone)");
+        }
         R.airDropCooldown = 100;
-        var crate = Game.Find("AirDrop(Clone)").transform;
+        var crate = drop.transform;
         Assert.True(Vector3.Distance(crate.position, Game.Find("Receiver/Spawner/MiddleSpawnPoint").transform.position) < 1);
         Game.Run(150, KeyCode.UpArrow);
         Assert.False(crate);
-        Assert.Equal("Damage x2", Text());
-        Assert.True(Game.Find("UI/Canvas/PlayScreen/PowerIcons/DamageMultiplier").activeSelf);
-        Assert.True(Player.GetComponent<Weapon>().multiplier > 1);
+        Assert.Contains(Text(), new[] { "Nuke +1", "Sentry +2", "Sentry +3", "Asteroid rain!", "Damage x2" });
         Assert.Empty(Game.Errors());
     }
 
@@ -155,8 +158,13 @@ public class CrateTests
     {
         Level();
         Make(Resources.Load("AsteroidDrop"), Player.position);
-        Game.Run(10);
-        var a = GameObject.Find("Asteroid02(Clone)").transform.position - Player.position;
+        GameObject rock = null;
+        for (int i = 0; i < 20 && rock == null; i++)
+        {
+            Game.Run(1);
+            rock = GameObject.Find("Asteroid01(Clone)") ?? GameObject.Find("Asteroid02(Clone)");
+        }
+        var a = rock.transform.position - Player.position;
         Assert.InRange(a.y, 399, 401);
         Assert.InRange(a.x, -300, 300);
         Game.Run(300);

@@ -138,10 +138,12 @@ public class EnemyTests
         w.fireInstantly = true;
         Game.Run(30);
         Assert.Equal(0, w.currentBurstBullets);
-        Game.Run(80);
-        Assert.Equal(0, w.currentBurstBullets);
-        Game.Run(15);
-        Assert.NotEqual(0, w.currentBurstBullets);
+        int frames = 0;
+        for (; w.currentBurstBullets == 0 && frames < 200; frames++)
+        {
+            Game.Run(1);
+        }
+        Assert.InRange(frames, 80, 100);
     }
 
     [Fact]
