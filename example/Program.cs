@@ -102,7 +102,13 @@ public static class Program
         Host.Hold(keys);
         try
         {
+            int loads = Host.Loads;
             for (int i = 0; i < count && !Host.Quit; i++)
+            {
+                Host.Frame();
+            }
+            // A scene loaded at the end of the last frame gets its first frame (its Starts) before the output.
+            if (Host.Loads != loads && !Host.Quit)
             {
                 Host.Frame();
             }

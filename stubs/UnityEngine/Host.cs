@@ -24,6 +24,7 @@ namespace UnityEngine
 
         public static string SceneName { get; private set; }
         public static bool Quit { get; internal set; }
+        public static int Loads { get; private set; }
 
         class Routine
         {
@@ -81,6 +82,7 @@ namespace UnityEngine
             routines.Clear();
             Physics.contacts.Clear();
             SceneName = name;
+            Loads++;
             scenes[name]();
         }
 
