@@ -17,32 +17,22 @@ namespace UnityEngine.UI
 
     public class Slider : Behaviour
     {
-        float current, min, max = 1;
+        float current, max = 1;
 
         public SliderEvent onValueChanged { get; } = new SliderEvent();
 
-        // Held between minValue and maxValue; onValueChanged fires when it changes.
+        // Held between 0 and maxValue; onValueChanged fires when it changes.
         public float value
         {
             get => current;
             set
             {
-                float v = Math.Clamp(value, min, Math.Max(min, max));
+                float v = Math.Clamp(value, 0, Math.Max(0, max));
                 if (v != current)
                 {
                     current = v;
                     onValueChanged.Invoke(v);
                 }
-            }
-        }
-
-        public float minValue
-        {
-            get => min;
-            set
-            {
-                min = value;
-                this.value = current;
             }
         }
 
