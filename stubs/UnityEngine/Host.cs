@@ -214,7 +214,7 @@ namespace UnityEngine
             while (unstarted.Any(Runs))
             {
                 // Asked again of each in turn: a Start before it may have made its object inactive or it disabled.
-                foreach (MonoBehaviour b in unstarted.Where(Runs).ToList().Where(Runs))
+                foreach (MonoBehaviour b in unstarted.ToList().Where(Runs))
                 {
                     unstarted.Remove(b);
                     b.started = true;
