@@ -121,6 +121,7 @@ public static class Program
 
     static string F(float v) => v.ToString("0.##", Inv);
     static string V(Vector3 v) => $"({F(v.x)}, {F(v.y)}, {F(v.z)})";
+    static string C(Color c) => $"({F(c.r)}, {F(c.g)}, {F(c.b)}, {F(c.a)})";
     static string Value(object v) => v switch { null => "null", string s => "\"" + s + "\"", float f => F(f), IFormattable x => x.ToString(null, Inv), _ => v.ToString() };
     static bool Plain(Type t) => t == typeof(string) || t == typeof(bool) || t == typeof(decimal) || (t.IsPrimitive && t != typeof(char) && t != typeof(IntPtr) && t != typeof(UIntPtr));
 
@@ -142,7 +143,20 @@ public static class Program
             }
             if (c is Text text)
             {
-                parts.Add("text=" + Value(text.text));
+                parts.Add("text=" + Value(text.text) + " color=" + C(text.color));
+            }
+            if (c is Image image)
+            {
+                parts.Add("color=" + C(image.color));
+            }
+            if (c is ParticleSystem particles)
+            {
+                parts.Add("emissionRate=" + F(particles.emissionRate) + " enableEmission=" + particles.enableEmission);
+            }
+            if (c is Renderer renderer)
+            {
+                Material m = renderer.material;
+                parts.Add("color=" + C(m.color) + " _TintColor=" + C(m.GetColor("_TintColor")) + " mainTextureOffset=(" + F(m.mainTextureOffset.x) + ", " + F(m.mainTextureOffset.y) + ")");
             }
             if (c is Slider slider)
             {

@@ -280,6 +280,7 @@ public static class Scenes
             Sound(e);
             var f = e.AddComponent<EnemyFlameThrower>();
             f.weapon = gun.transform; f.damage = 0.25f; f.minDistance = 200; f.rotationSpeed = 0.2f; f.sfx = Clip("Flames", 2);
+            f.sightAngle = 0.01f;   // kept upright, it passes the facing test for a player within some 680 around the planet
             return e;
         }
         var heli = Heli("Helicopter", false);
@@ -313,7 +314,9 @@ public static class Scenes
         Box(navalShip, 120, 30, 40);
         var ns = navalShip.AddComponent<NavalShip>();
         ns.speed = 0.1f; ns.rotateSpeed = 0.1f;
-        navalShip.AddComponent<AvoidWater>().power = 100;
+        var aw = navalShip.AddComponent<AvoidWater>();
+        aw.power = 100; aw.height = -200;   // the water line 4750 from the centre, above the ground
+        navalShip.AddComponent<Gravity>().gravity = 30;   // it comes down to the water line
         ns.weapons = new Transform[2];
         for (int i = 0; i < 2; i++)
         {

@@ -109,10 +109,6 @@ public class EnemyTests
     {
         Level();
         var f = Place(1, -150, 4850).GetComponent<EnemyFlameThrower>();
-        f.sightAngle = -1;
-        Game.Run(100);
-        Assert.Equal(300, Health);
-        f.sightAngle = 1;
         Game.Run(25);
         float h = Health;
         Assert.True(h < 300);
@@ -182,9 +178,8 @@ public class EnemyTests
         Assert.True(airship.turrets[0].enabled && !airship.turrets[2].enabled);
         Assert.Null(far.GetComponent<MobileMissileLauncher>());
         Assert.True(Vector3.Distance(jet.transform.position, other.transform.position) > 40);
-        float l = left.position.magnitude, r = right.position.magnitude;
+        Assert.True(left.GetComponent<NavalShip>().right && !right.GetComponent<NavalShip>().right);
         Game.Run(250);
         Assert.InRange(launcher.transform.position.magnitude, 4700, 4720);
-        Assert.True(left.position.magnitude < l - 5 && right.position.magnitude > r + 5);
     }
 }

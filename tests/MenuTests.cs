@@ -151,6 +151,7 @@ public class MenuTests
         Game.Run(1, KeyCode.Return);
         Assert.Equal(1, Time.timeScale);
         Assert.True(Shown("UI/Canvas/PlayScreen"));
+        Assert.False(Shown("UI/Canvas/PauseScreen"));
         Assert.False(Shown("UI/Canvas/Message"));
 
         Game.Start("Level01", keepPrefs: true);

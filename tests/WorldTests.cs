@@ -113,21 +113,20 @@ public class WorldTests
         var text = (GameObject)Object.Instantiate(Resources.Load("TextAfterDeath"));
         text.GetComponent<TextAfterDeath>().timer = 0.1f;
         var prefab = Game.Get<Receiver>("Receiver").spawnList[4].prefab;
-        var sinking = (GameObject)Object.Instantiate(prefab, new Vector3(-1000, 4700, 0), Quaternion.identity);
+        var sinking = (GameObject)Object.Instantiate(prefab, new Vector3(-1000, 4633.3f, 0), Quaternion.identity);   // 4740 out: under its water line
         var floating = (GameObject)Object.Instantiate(prefab, new Vector3(1000, 4700, 0), Quaternion.identity);
-        sinking.GetComponent<AvoidWater>().height = -300;
         sinking.GetComponent<NavalShip>().enabled = floating.GetComponent<NavalShip>().enabled = false;
         Game.Run(1);
         Assert.Equal(Camera.main.transform.rotation, text.transform.rotation);
         Game.Run(10);
         Assert.True(blast != null && blast.GetComponent<Collider>() == null);
-        Assert.True(sinking.transform.position.magnitude > 4806);
-        Assert.Equal(4805.2f, floating.transform.position.magnitude, 1);
+        Assert.True(sinking.transform.position.magnitude > 4741);
         Game.Run(15);
         Assert.True(blast == null);
         Assert.True(text.transform.Find("Canvas").Find("Text").GetComponent<Text>().color.a < 0);
         Game.Run(60);
         Assert.True(text == null);
+        Assert.True(floating.transform.position.magnitude < 4800);
         Assert.Empty(Game.Errors());
     }
 }

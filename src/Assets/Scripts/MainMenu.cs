@@ -36,6 +36,7 @@ public class MainMenu : MonoBehaviour {
             if(paused && Input.GetKeyDown(KeyCode.Return))
             {
                 Pause(); 
+                pauseScreen.SetActive(paused);
             }
             if(player.GetComponent<HealthScript>().dead && Input.GetKeyDown(KeyCode.Return))
             {
