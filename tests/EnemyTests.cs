@@ -109,7 +109,14 @@ public class EnemyTests
     {
         Level();
         var f = Place(1, -150, 4850).GetComponent<EnemyFlameThrower>();
-        Game.Run(25);
+        Game.Run(1);
+        f.GetComponent<Helicopter>().enabled = false;
+        f.transform.rotation = Quaternion.AngleAxis(90, Vector3.forward);   // its down towards the player: the facing test fails
+        Game.Run(100);
+        Assert.Equal(300, Health);
+        Assert.Empty(Game.Errors());
+        f.GetComponent<Helicopter>().enabled = true;
+        Game.Run(50);
         float h = Health;
         Assert.True(h < 300);
         f.minDistance = 100;
