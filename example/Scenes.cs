@@ -280,7 +280,7 @@ public static class Scenes
             Sound(e);
             var f = e.AddComponent<EnemyFlameThrower>();
             f.weapon = gun.transform; f.damage = 0.25f; f.minDistance = 200; f.rotationSpeed = 0.2f; f.sfx = Clip("Flames", 2);
-            f.sightAngle = 0.01f;   // kept upright, it passes the facing test for a player within some 680 around the planet
+            f.sightAngle = 0.5f;   // it passes the facing test for a player more than 60 degrees off its down
             return e;
         }
         var heli = Heli("Helicopter", false);

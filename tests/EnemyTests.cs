@@ -168,6 +168,8 @@ public class EnemyTests
         Assert.True(Health <= 275 && rockets[1].transform.Find("Cube") == null);
         Game.Run(110);
         Assert.Null(rockets[0].GetComponent<Rocket>());
+        Game.Run(50);
+        Assert.Null(GameObject.Find("Rocket(Clone)"));
     }
 
     [Fact]
@@ -177,6 +179,7 @@ public class EnemyTests
         var airship = Place(3, -300, 4950).GetComponent<Airship>();
         var left = Place(4, -300, 4720).transform;
         var right = Place(4, 200, 4720).transform;
+        var side = Place(4, 4720, 0).GetComponent<Rigidbody>();
         var far = Place(5, 3500, 4700);
         var launcher = Place(5, -600, 4800);
         var jet = Place(2, 600, 5000);
@@ -188,5 +191,6 @@ public class EnemyTests
         Assert.True(left.GetComponent<NavalShip>().right && !right.GetComponent<NavalShip>().right);
         Game.Run(250);
         Assert.InRange(launcher.transform.position.magnitude, 4700, 4720);
+        Assert.Equal(0, side.velocity.y, 1);
     }
 }

@@ -86,7 +86,7 @@ public class FlightTests
             player.position = new Vector3(0, 4716, 0);
             player.GetComponent<Rigidbody>().velocity = new Vector3(0, -100, 0);
             Game.Run(4);
-            Assert.Equal(i == 0 ? 250 : 250 - 50 / 3f, health.health, 3);
+            Assert.Equal(250 - 50 * i, health.health, 3);
         }
         Assert.NotNull(Game.Find("HitSparks(Clone)"));
     }

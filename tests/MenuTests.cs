@@ -90,6 +90,7 @@ public class MenuTests
         Assert.Equal(0.3f, Bar("UI/Canvas/Settings/SFX").value);
         Assert.Equal(0.6f, Bar("UI/Canvas/Settings/MFX").value, 4);
         Assert.Equal(30, Bar("UI/Canvas/Settings/TreeDensity").value);
+        Assert.Equal(30, QualitySettings.treeDensity);
         Assert.Equal(0.3f, SoundManager.SFXVolume);
     }
 

@@ -173,7 +173,7 @@ public class WeaponTests
         Game.Run(1, KeyCode.Z);
         Game.Run(30);
         Assert.False(line.enabled);
-        Assert.True(airship.Health < 400);
+        Assert.Equal(400 - 100 - 20, airship.Health);   // the hook once, and its crash into the rock
 
         Game.Run(1, KeyCode.Z);
         var message = Game.Get<Text>("UI/Canvas/PlayScreen/Alert");

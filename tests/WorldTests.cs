@@ -60,12 +60,13 @@ public class WorldTests
         var building = Game.Find("Building").transform;
         Vector3 above = building.position + building.up * 500;
         var tree = Game.Find("Trees/Tree2");
-        var kept = Object.Instantiate(tree, above, Quaternion.identity);
+        var kept = Object.Instantiate(tree, above, Quaternion.AngleAxis(30, Vector3.forward));
         kept.GetComponent<Reposition>().destroyIfNotHitWorld = false;
         var removed = Object.Instantiate(tree, above, Quaternion.identity);
         Game.Run(1);
         Assert.True(removed == null);
         Assert.Equal(above, kept.transform.position);
+        Assert.Equal(30, kept.transform.eulerAngles.z, 1);
     }
 
     [Fact]

@@ -21,9 +21,9 @@ public class NavalShip : MonoBehaviour {
 		DetectPlayer();
 		Rotate();
 		if(right){
-		this.GetComponent<Rigidbody>().AddRelativeForce(-transform.up * speed, ForceMode.Impulse);
+		this.GetComponent<Rigidbody>().AddForce(-transform.up * speed, ForceMode.Impulse);
 		}else{
-		this.GetComponent<Rigidbody>().AddRelativeForce(transform.up * speed, ForceMode.Impulse);
+		this.GetComponent<Rigidbody>().AddForce(transform.up * speed, ForceMode.Impulse);
 		}
 	}
 	

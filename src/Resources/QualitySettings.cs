@@ -27,16 +27,16 @@ bool firstTimeLoad;
 		mfx.value = PlayerPrefs.GetFloat("MFXVolume");
 	if(treeDensitySlider){
 		treeDensitySlider.value = PlayerPrefs.GetInt("TreeDensity");
-		treeDensity = 100;
+		treeDensity = PlayerPrefs.GetInt("TreeDensity");
 	}else{
-		treeDensity = 100;
+		treeDensity = PlayerPrefs.GetInt("TreeDensity");
 	}
 	
 	if(cloudDensitySlider){
 		cloudDensitySlider.value = PlayerPrefs.GetInt("CloudDensity");
-		cloudDensity = 100;
+		cloudDensity = PlayerPrefs.GetInt("CloudDensity");
 	}else{
-		cloudDensity = 100;
+		cloudDensity = PlayerPrefs.GetInt("CloudDensity");
 	}
 	
 	}else{

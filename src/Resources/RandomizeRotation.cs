@@ -12,57 +12,57 @@ public class RandomizeRotation : MonoBehaviour {
 		if(axis == 1){
 		a = Random.Range(0, 4);
 		if(a == 0){
-			R.eulerAngles = new Vector3(0, R.y, 0);
+			R.eulerAngles = new Vector3(0, R.eulerAngles.y, 0);
 		}
 		if(a == 1){
-			R.eulerAngles = new Vector3(90, R.y, R.z);
+			R.eulerAngles = new Vector3(90, R.eulerAngles.y, R.eulerAngles.z);
 		}
 		if(a == 2){
-			R.eulerAngles = new Vector3(180, R.y, R.z);
+			R.eulerAngles = new Vector3(180, R.eulerAngles.y, R.eulerAngles.z);
 		}
 		if(a == 3){
-			R.eulerAngles = new Vector3(270, R.y, R.z);
+			R.eulerAngles = new Vector3(270, R.eulerAngles.y, R.eulerAngles.z);
 		}
 		}
 		if(axis == 2){
 		a = Random.Range(0, 4);
 		if(a == 0){
-			R.eulerAngles = new Vector3(R.x, 0, R.z);
+			R.eulerAngles = new Vector3(R.eulerAngles.x, 0, R.eulerAngles.z);
 		}
 		if(a == 1){
-			R.eulerAngles = new Vector3(R.x, 90, R.z);
+			R.eulerAngles = new Vector3(R.eulerAngles.x, 90, R.eulerAngles.z);
 		}
 		if(a == 2){
-			R.eulerAngles = new Vector3(R.x, 180, R.z);
+			R.eulerAngles = new Vector3(R.eulerAngles.x, 180, R.eulerAngles.z);
 		}
 		if(a == 3){
-			R.eulerAngles = new Vector3(R.x, 270, R.z);
+			R.eulerAngles = new Vector3(R.eulerAngles.x, 270, R.eulerAngles.z);
 		}
 		}
 		if(axis == 3){
 		a = Random.Range(0, 4);
 		if(a == 0){
-			R.eulerAngles = new Vector3(R.x, R.y, 0);
+			R.eulerAngles = new Vector3(R.eulerAngles.x, R.eulerAngles.y, 0);
 		}
 		if(a == 1){
-			R.eulerAngles = new Vector3(R.x, R.y, 90);
+			R.eulerAngles = new Vector3(R.eulerAngles.x, R.eulerAngles.y, 90);
 		}
 		if(a == 2){
-			R.eulerAngles = new Vector3(R.x, R.y, 180);
+			R.eulerAngles = new Vector3(R.eulerAngles.x, R.eulerAngles.y, 180);
 		}
 		if(a == 3){
-			R.eulerAngles = new Vector3(R.x, R.y, 270);
+			R.eulerAngles = new Vector3(R.eulerAngles.x, R.eulerAngles.y, 270);
 		}
 	}}else{
 		a = Random.Range(0, 360);
 		if(axis == 1){
-		R.eulerAngles = new Vector3(a, R.y, R.z);
+		R.eulerAngles = new Vector3(a, R.eulerAngles.y, R.eulerAngles.z);
 		}
 		if(axis == 2){
-		R.eulerAngles = new Vector3(R.x, a, R.z);
+		R.eulerAngles = new Vector3(R.eulerAngles.x, a, R.eulerAngles.z);
 		}
 		if(axis == 3){
-		R.eulerAngles = new Vector3(R.x, R.y, a);
+		R.eulerAngles = new Vector3(R.eulerAngles.x, R.eulerAngles.y, a);
 	}}
 	
 	transform.localRotation = R;

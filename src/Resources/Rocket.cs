@@ -78,8 +78,8 @@ void Start () {
 		Destroy(GetComponent<Rigidbody>());
 		Destroy(GetComponent<Collider>());
 		Destroy(GetComponent<Collider>());
-		yield return new WaitForSeconds(1);
-		Destroy(gameObject);
+		Destroy(gameObject, 1);
+		yield break;
 	}
 	IEnumerator timerUp () {
 		yield return new WaitForSeconds(timer);

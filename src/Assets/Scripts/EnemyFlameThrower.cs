@@ -38,7 +38,7 @@ public class EnemyFlameThrower : MonoBehaviour {
 		if(mustFaceTarget)
 		{
 			var forward = transform.TransformDirection(Vector3.down);
-			var toOther = target.position.normalized - transform.position.normalized;
+			var toOther = (target.position - transform.position).normalized;
 			if (Vector3.Dot(forward, toOther) < sightAngle) 
 			{
 				canFire = true;

@@ -92,7 +92,7 @@ public class EnemyWeapon : MonoBehaviour {
 
             if(mustFaceTarget){
                 var forward = transform.TransformDirection(Vector3.down);
-                var toOther = target.position.normalized - transform.position.normalized;
+                var toOther = (target.position - transform.position).normalized;
                 if (Vector3.Dot(forward, toOther) < 0)
                      canFire=false;
             }

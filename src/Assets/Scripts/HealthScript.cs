@@ -79,9 +79,9 @@ public class HealthScript : MonoBehaviour
         {
             ContactPoint contact = col.contacts[0];
             Instantiate(hitSparks[0], contact.point, transform.rotation);
+            oldVelocity = GetComponent<Rigidbody>().velocity.magnitude;
             gForce = Velocity - oldVelocity;
             gForce = Mathf.Abs(gForce);
-            oldVelocity = Velocity;
             if(gForce > 30) 
             {
                 ApplyDamage(crashDamage);

@@ -37,6 +37,7 @@ public class HookedObject : MonoBehaviour {
             }
             hit.transform.SendMessage ("ApplyDamage", damage, SendMessageOptions.DontRequireReceiver);
             SendMessage ("ApplyDamage", dmg, SendMessageOptions.DontRequireReceiver);
+            Destroy(this);
         }
     }
 

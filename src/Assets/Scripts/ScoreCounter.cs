@@ -61,7 +61,7 @@ public class ScoreCounter : MonoBehaviour
         bool boolean = true;
         if (multiplier > 1)
         {
-            multiplier -= multiplierDecrease * Time.fixedDeltaTime;
+            multiplier -= multiplierDecrease * Time.deltaTime;
         }
         else
         {
