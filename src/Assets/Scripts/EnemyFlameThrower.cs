@@ -80,7 +80,7 @@ public class EnemyFlameThrower : MonoBehaviour {
 			// Calculate the direction
 			Vector3 dir = weapon.position - target.position;
 			// Calculate the angle
-			float angle = Mathf.Atan2(dir.y, dir.x)* 180/Mathf.PI;
+			float angle = Mathf.Atan2(dir.y, dir.x)* Mathf.Rad2Deg;
 			// Adjust the angle to fit the rotation
 			angle +=90.0f;
 			// Rotate the object around the given angle

@@ -82,7 +82,7 @@ public class EnemyJet : MonoBehaviour
         // Calculate the direction
         Vector3 dir = points[travelingTo] - transform.position;
         // Calculate the angle
-        float angle = Mathf.Atan2(dir.y, dir.x) * 180/Mathf.PI;
+        float angle = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
         // Adjust the angle to fit the rotation
         angle +=90.0f;
         // Rotate the object around the given angle
