@@ -19,12 +19,12 @@ public class EnemyBullet : MonoBehaviour {
     void FixedUpdate()
     {
         transform.Translate(Vector3.forward*Power*Time.fixedDeltaTime);
-        Vector3 fwd = transform.position;
-        fwd.z = 0;
-        transform.position = fwd;
-        Vector3 fwd1 = transform.TransformDirection(Vector3.forward);
+        Vector3 position = transform.position;
+        position.z = 0;
+        transform.position = position;
+        Vector3 forward = transform.TransformDirection(Vector3.forward);
         RaycastHit hit;
-        Ray ray = new Ray(transform.position, fwd1);
+        Ray ray = new Ray(transform.position, forward);
         if (Physics.Raycast(ray ,out hit, 30, mask))
         {
             hit.collider.SendMessage ("ApplyDamage", Damage, SendMessageOptions.DontRequireReceiver);

@@ -58,7 +58,7 @@ public class ScoreCounter : MonoBehaviour
             multiplier = maxMultiplier;
         }
 
-        bool boolean = true;
+        bool multiplierActive = true;
         if (multiplier > 1)
         {
             multiplier -= multiplierDecrease * Time.deltaTime;
@@ -69,11 +69,11 @@ public class ScoreCounter : MonoBehaviour
             Score = 0;
             ScoreMulti = 1;
             oldMulti = 1;
-            boolean = false;
+            multiplierActive = false;
         }
         scoreMultiSlider.value = multiplier;
 
-        scoreMulti.gameObject.SetActive(boolean);
+        scoreMulti.gameObject.SetActive(multiplierActive);
         if (ScoreMulti < 20)
         {
             scoreMulti.text = ScoreMulti + "x";
