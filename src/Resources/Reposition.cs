@@ -7,14 +7,12 @@ public class Reposition : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		world = GameObject.FindGameObjectWithTag("World").transform;
- 		 var rayDirection = world.position;
-        Vector3 rayStart = new Vector3( transform.position.x, transform.position.y, transform.position.z );
-		RaycastHit hitPoint;
+		RaycastHit hit;
 
-		if( Physics.Linecast( rayStart, rayDirection, out hitPoint, mask ) ) 
+		if( Physics.Linecast( transform.position, world.position, out hit, mask ) ) 
 		{ 
-			if(hitPoint.collider.tag == "World"){
-			transform.position = hitPoint.point;
+			if(hit.collider.tag == "World"){
+			transform.position = hit.point;
 			}else{
 				if(destroyIfNotHitWorld){
 				Destroy(gameObject);

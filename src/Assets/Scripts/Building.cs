@@ -27,10 +27,8 @@ public class Building : MonoBehaviour
     void Reposition()
     {
         world = GameObject.FindGameObjectWithTag("World").transform;
-        Vector3 position = new Vector3(transform.position.x, transform.position.y, transform.position.z);
-
         RaycastHit hit;
-        if (Physics.Linecast(position, world.position, out hit))
+        if (Physics.Linecast(transform.position, world.position, out hit))
         {
             if (hit.collider.tag == "World")
             {
