@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 5: jobs 1 (main menu and back), 2 (settings and music), 15 (pause and help).
+// The main menu and back, settings and music, pause and help.
 public class MenuTests
 {
     static void Click(string path, string method, object arg = null) => Game.Find(path).SendMessage(method, arg);
